@@ -1,0 +1,9 @@
+namespace VeldeVio.Application.Contracts {
+    /// <summary>
+    /// One-time startup step invoked through Run.
+    /// </summary>
+    public interface IInitialization
+    {
+        void Run();
+    }
+}

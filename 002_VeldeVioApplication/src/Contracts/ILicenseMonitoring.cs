@@ -1,0 +1,11 @@
+using VeldeVio.Application.Models;
+
+namespace VeldeVio.Application.Contracts {
+    /// <summary>
+    /// Current license state; null is allowed by the contract.
+    /// </summary>
+    public interface ILicenseMonitoring
+    {
+        LicenseData? License { get; }
+    }
+}
