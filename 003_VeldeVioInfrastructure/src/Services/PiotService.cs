@@ -45,7 +45,8 @@ namespace VeldeVio.Infrastructure.Services
                 response = await restService.SendRequest<PiotCodesResponse>(
                     generalSettings.PiotUrl,
                     PiotEndpoints.CodesCheck,
-                    PiotRequest);
+                    PiotRequest,
+                    method: "POST");
                 
             }
             catch (RestException ex)
@@ -138,13 +139,13 @@ namespace VeldeVio.Infrastructure.Services
         {
             switch (licenseMonitoring.License.state)
             {
-                case LicenseData.State.NONE:
+                case LicenseData.State.OK:
                     break;
-                case LicenseData.State.LICENSE_NOT_FOUND:
-                case LicenseData.State.LICENSE_NOT_ACTIVE:
+                case LicenseData.State.INFO:
+                case LicenseData.State.WARNING:
                     logger.LogWarning("License state: {StateDescription}", licenseMonitoring.License.stateDescription);
                     break;
-                case LicenseData.State.LICENSE_INVALID_TIME:
+                case LicenseData.State.ERROR:
                     throw new LicenseException(licenseMonitoring.License.stateDescription);
             }
         }

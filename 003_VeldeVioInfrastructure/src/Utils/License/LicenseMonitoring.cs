@@ -32,12 +32,12 @@ namespace VeldeVio.Infrastructure.Utils.License
 			get
 			{
 				// Callers get a clone, so they never share the live instance; before the first
-				// check finishes they see Expired, "License not found".
+				// check finishes they see ERROR, "License not found".
 				_readerWriterLockSlim.EnterReadLock();
 				LicenseData result;
 				if (_licenseData != null)
 					result = (LicenseData)_licenseData.Clone();
-				else result = new LicenseData() { state = LicenseData.State.Expired, stateDescription = "License not found" };
+				else result = new LicenseData() { state = LicenseData.State.ERROR, stateDescription = "License not found" };
 				_readerWriterLockSlim.ExitReadLock();
 				return result;
 			}
@@ -90,7 +90,7 @@ namespace VeldeVio.Infrastructure.Utils.License
 			// Covers both a null server response and a failed load from file.
 			if (licenseResponse == null)
 			{
-				licenseData.state = LicenseData.State.Expired;
+				licenseData.state = LicenseData.State.ERROR;
 				licenseData.stateDescription = "License not found";
 			}
 			else
@@ -100,25 +100,25 @@ namespace VeldeVio.Infrastructure.Utils.License
 				// Whole days from today to expiry, e.g. expiry on the 10th, today the 7th gives 3;
 				// negative once past expiry.
 				var deltaDays = (expirationDate - DateTime.Now.Date).Days;
-				// The saved copy is judged more strictly: more than 7 days left is only Expiring,
-				// 0 to 7 is Grace, and there is no grace after expiry.
+				// The saved copy is judged more strictly: more than 7 days left is only INFO,
+				// 0 to 7 is WARNING, and there is no grace after expiry.
 				if (loadedFromFile)
 				{
 					if (deltaDays > 7)
 					{
-						licenseData.state = LicenseData.State.Expiring;
+						licenseData.state = LicenseData.State.INFO;
 						licenseData.stateDescription = "License server not available. Temporary license valid till " + expirationDate.ToString(_dateTimeFormat);
 					}
 					else
 					{
 						if (deltaDays >= 0)
 						{ //grace
-							licenseData.state = LicenseData.State.Grace;
+							licenseData.state = LicenseData.State.WARNING;
 							licenseData.stateDescription = "License server not available. Temporary license valid till " + expirationDate.ToString(_dateTimeFormat) + " will expired in " + deltaDays + " days";
 						}
 						else
 						{ //expired
-							licenseData.state = LicenseData.State.Expired;
+							licenseData.state = LicenseData.State.ERROR;
 							licenseData.stateDescription = "License server not available. Temporary license expired. License valid till " + expirationDate.ToString(_dateTimeFormat);
 						}
 					}
@@ -127,27 +127,27 @@ namespace VeldeVio.Infrastructure.Utils.License
 				{
 					if (deltaDays < 0)
 					{ //expired
-						// Online, 1 to 3 days past expiry is Grace, e.g. -3 is Grace and -4 is
-						// Expired.
+						// Online, 1 to 3 days past expiry is WARNING, e.g. -3 is WARNING and -4 is
+						// ERROR.
 						if (deltaDays < -_graceDays)
 						{
-							licenseData.state = LicenseData.State.Expired;
+							licenseData.state = LicenseData.State.ERROR;
 							licenseData.stateDescription = $"License expired. Valid till {expirationDate.ToString(_dateTimeFormat)}";
 						}
 						else
 						{
-							licenseData.state = LicenseData.State.Grace;
+							licenseData.state = LicenseData.State.WARNING;
 							licenseData.stateDescription = $"License expired. Valid till {expirationDate.ToString(_dateTimeFormat)}, grace till {expirationDate.AddDays(_graceDays).ToString(_dateTimeFormat)}";
 						}
 					}
 					else if (deltaDays <= 7)
 					{ //near expiration
-						licenseData.state = LicenseData.State.Expiring;
+						licenseData.state = LicenseData.State.INFO;
 						licenseData.stateDescription = $"License valid till {expirationDate.ToString(_dateTimeFormat)}";
 					}
 					else
 					{ //valid
-						licenseData.state = LicenseData.State.Valid;
+						licenseData.state = LicenseData.State.OK;
 						licenseData.stateDescription = $"License valid till {expirationDate.ToString(_dateTimeFormat)}";
 					}
 				}

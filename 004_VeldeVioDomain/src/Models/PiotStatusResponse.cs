@@ -1,0 +1,9 @@
+namespace VeldeVio.Domain.Models
+{
+    /// <summary>
+    /// Status answer of the verification service; only its presence is checked.
+    /// </summary>
+    public class PiotStatusResponse
+    {
+    }
+}
