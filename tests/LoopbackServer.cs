@@ -12,7 +12,7 @@ namespace VeldeVio.Tests
     /// Answers every request on a free loopback port with one status and body, and keeps the last
     /// request it got.
     /// </summary>
-    internal sealed class LoopbackServer : IDisposable
+    public sealed class LoopbackServer : IDisposable
     {
         private readonly HttpListener _listener = new();
 

@@ -1,4 +1,6 @@
-using VeldeVio.Infrastructure.Services;
+using Microsoft.Extensions.DependencyInjection;
+using VeldeVio.Application.Contracts;
+using VeldeVio.DependencyInjection;
 using Xunit;
 
 namespace VeldeVio.Tests
@@ -8,7 +10,7 @@ namespace VeldeVio.Tests
         [Fact]
         public void EncodeMrp_IsDecodedBackFromTheCodesPricePosition()
         {
-            var service = new PriceService();
+            var service = new ServiceCollection().AddServices().BuildServiceProvider().GetRequiredService<IPriceService>();
             var price = service.EncodeMrp(15000);
 
             Assert.Equal(15000, service.DecodeMrp("010460043993125621ABCD" + price + "91EE10"));

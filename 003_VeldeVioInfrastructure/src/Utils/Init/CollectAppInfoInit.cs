@@ -17,7 +17,7 @@ public class CollectAppInfoInit(GeneralSettings generalSettings, ILogger<Collect
     // Получим информации о процессе
     public void Run()
     {
-        var version = Process.GetCurrentProcess().MainModule!.FileVersionInfo.FileVersion!;
+        var version = FileVersionInfo.GetVersionInfo(System.Reflection.Assembly.GetEntryAssembly()!.Location).FileVersion!;
         var versionWithoutRevision = version.Substring(0, version.LastIndexOf('.'));
 
         var hash = CalculateProjectTotalHash();
