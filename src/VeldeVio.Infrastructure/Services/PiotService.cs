@@ -29,8 +29,7 @@ namespace VeldeVio.Infrastructure.Services
             
             try
             {                   
-                // ReSharper disable once InconsistentNaming
-                var PiotRequest = new PiotCodesRequest
+                var piotRequest = new PiotCodesRequest
                 {
                     Codes = request.Codes.Select(x => x.Code.ToBase64String()).ToList(),
                     ClientInfo = new PiotClientInfo
@@ -45,7 +44,7 @@ namespace VeldeVio.Infrastructure.Services
                 response = await restService.SendRequest<PiotCodesResponse>(
                     generalSettings.PiotUrl,
                     PiotEndpoints.CodesCheck,
-                    PiotRequest,
+                    piotRequest,
                     method: "POST");
                 
             }
