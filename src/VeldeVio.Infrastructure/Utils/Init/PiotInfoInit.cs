@@ -7,8 +7,6 @@ public class PiotInfoInit(IPiotService piotService) : IInitialization
 {
     public void Run()
     {
-        #pragma warning disable CS4014
         Task.Run(piotService.GetStatusAsync);
-        #pragma warning restore CS4014
     }
 }
