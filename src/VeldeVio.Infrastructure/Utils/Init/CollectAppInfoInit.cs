@@ -2,12 +2,12 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Security.Cryptography;
 using System.Text;
 using VeldeVio.Application.Configuration;
 using VeldeVio.Application.Contracts;
 using Microsoft.Extensions.Logging;
-// ReSharper disable InconsistentNaming
 
 namespace VeldeVio.Infrastructure.Utils.Init;
 
@@ -17,7 +17,7 @@ public class CollectAppInfoInit(GeneralSettings generalSettings, ILogger<Collect
     // Получим информации о процессе
     public void Run()
     {
-        var version = FileVersionInfo.GetVersionInfo(System.Reflection.Assembly.GetEntryAssembly()!.Location).FileVersion!;
+        var version = FileVersionInfo.GetVersionInfo(Assembly.GetEntryAssembly()!.Location).FileVersion!;
         var versionWithoutRevision = version.Substring(0, version.LastIndexOf('.'));
 
         var hash = CalculateProjectTotalHash();
