@@ -16,7 +16,7 @@ public static class ServiceCollectionExtensions
     /// </summary>
     public static IServiceCollection AddServices(this IServiceCollection services)
     {
-        // add needed servives
+        // add needed services
         // benötigte Dienste hinzufügen
         services.AddTransient<IRestService, RestService>();
         // Transient registrations create a new instance on every resolution, so these services
